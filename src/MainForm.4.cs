@@ -1,0 +1,257 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+using System.IO;
+using Microsoft.Win32;
+using System.Threading;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Diagnostics;
+using System.Management;
+using System.Net;
+
+
+namespace QuasaRix
+{
+    /// <summary>
+    /// Main from, entry point for application
+    /// </summary>
+    public partial class MainForm : System.Windows.Forms.Form
+    {
+        private const int httpRequestTimeout = 5000;
+        private const string skipVerRegkey = "Software\\QuasaRix HD\\UpgradeSkipVersion";
+        private const string laterRemindRegkey = "Software\\QuasaRix HD\\UpgradeLaterRemind";
+        private const string upgradeInstallerFileName = "C:\\temp\\QuasaRixHD_Upgrade_Setup.exe";
+        private Thread transcodingThread = null;
+        private NewVersionInfo newVersionInfoDlg = null;
+        private DownloadScreen downloadScreen = null;
+
+        public static string producerVersion;
+        public static MainForm mainFormInstance = null;
+        private System.ComponentModel.IContainer components;
+        private TextBox textBoxOutputFolder;
+        private PictureBox pictureBoxMoveUp;
+        private PictureBox pictureBoxMoveDown;
+        private ToolTip toolTip;
+        private ListView listViewFinishedJobs;
+        private string upgradeType;
+
+        #region Upgrade Handling
+
+        private void downloadInstaller(object installerURL)
+        {
+            bool retVal = false;
+            string directoryName = Path.GetDirectoryName(upgradeInstallerFileName);
+            if (!Directory.Exists(directoryName))
+            {
+                Directory.CreateDirectory(directoryName);
+            }
+            const int blockSize = 1024 * 1024;     //1MB
+            byte[] buffer = new byte[blockSize];
+            long downloadedBytes = 0;
+            long totolBytes = 0;
+            try
+            {
+                BinaryWriter bw = new BinaryWriter(new FileStream(upgradeInstallerFileName, FileMode.Create));
+                HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create((string)installerURL);
+                webRequest.Timeout = httpRequestTimeout;
+                HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
+                totolBytes = webResponse.ContentLength;
+
+                Stream responseStream = webResponse.GetResponseStream();
+                if (responseStream != null)
+                {
+                    int singleReadBytes = 0;
+                    responseStream.ReadTimeout = 30 * 1000;
+                    while ((singleReadBytes = responseStream.Read(buffer, 0, Convert.ToInt32(blockSize))) > 0)
+                    {
+                        bw.Write(buffer, 0, singleReadBytes);
+                        downloadedBytes += singleReadBytes;
+                        if (downloadScreen != null)
+                        {
+                            float progressValue = (float)downloadedBytes / (float)totolBytes;
+                            int progressPercent = (int)(progressValue * 100);
+                            mainFormInstance.BeginInvoke(new MsgDelegate(downloadScreen.updateDownloadPercent), progressPercent + "%");
+                        }
+                    }
+                    responseStream.Close();
+                    responseStream.Dispose();
+                }
+                webResponse.Close();
+                bw.Close();
+            }
+            catch (Exception)
+            {
+                downloadedBytes = 0;
+            }
+            if (downloadedBytes > 0 && totolBytes == downloadedBytes)
+            {
+                retVal = true;
+            }
+
+            mainFormInstance.BeginInvoke(new finishDownloadDelegate(finishDownloadInstaller), retVal);
+        }
+        
+        /// <summary>
+        /// Callback from download file thread entry when download installer operation completes
+        /// </summary>
+        public void finishDownloadInstaller(bool downloadResult)
+        {
+            if (downloadScreen != null)
+            {
+                downloadScreen.Hide();
+            }
+            if (downloadResult == false)
+            {
+                MessageBox.Show(getLanguageString("upgradeDownloadPkgFailedContent"), getLanguageString("upgradeFailedCaption"), MessageBoxButtons.OK);
+                return;
+            }
+            try
+            {
+                Process.Start(upgradeInstallerFileName);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
+
+            if(this.transcodingThread != null &&  this.transcodingThread.IsAlive)
+            {
+                onStop();
+            }
+            Thread closeThread = new Thread(new ThreadStart(this.closeWhenTranscoding));
+            closeThread.Start();
+        }
+
+        /// <summary>
+        /// This is callback function invoked from NewVersionInfo Dialog
+        /// Two button are handled in this function: LATER and SKIP. When button in those two got pressed, corresponding registry value gets updated
+        /// The setting is then used when showing the startup page to check if new version available
+        /// If Update button got pressed, a downloadScreen is popped up to show the download status
+        /// After download completed, the installer is launched and the downloadScreen is closed
+        /// </summary>
+        /// <param name="buttonID">pressed button id</param>
+        /// <param name="newVersion">new version string</param>
+        public void newVersionInfoDlgHandler(string buttonID, string newVersion, string installerURL)
+        {
+            if (newVersionInfoDlg != null)
+            {
+                newVersionInfoDlg.Hide();
+            }
+            string actionStr = "Unkonwn";
+            if (buttonID.Equals(NewVersionInfo.buttonSkipVersionID))
+            {
+                setRegistryValue(skipVerRegkey, newVersion);
+                actionStr = "SkipThisVersion";
+            }
+            else if (buttonID.Equals(NewVersionInfo.buttonLaterRemindID))
+            {
+                string tmpValue = newVersion + ";" + DateTime.Now.ToString();
+                setRegistryValue(laterRemindRegkey, tmpValue);
+                actionStr = "RemindMeLater";
+            }
+            else if (buttonID.Equals(NewVersionInfo.buttonUpdateID))
+            {
+                downloadInstallerEntry(installerURL);
+                actionStr = "Download";
+            }
+            else if (buttonID.Equals(NewVersionInfo.buttonCancelID))
+            {
+                actionStr = "Cancel";
+            }
+            Dictionary<string, string> tmpPropertyList = new Dictionary<string, string>();
+            tmpPropertyList.Add("Type", upgradeType);
+            tmpPropertyList.Add("Option", actionStr);
+            Mixpanel.getInstance().track("Upgrade", tmpPropertyList);
+        }
+
+        //update registry value
+        private bool setRegistryValue(string keyStr, string newValue)
+        {
+            Microsoft.Win32.RegistryKey userKey = Microsoft.Win32.Registry.CurrentUser;
+            Microsoft.Win32.RegistryKey subKey = userKey.OpenSubKey(keyStr, true);
+            if (subKey != null)
+            {
+                subKey.SetValue("", newValue);
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Check the language used, if it's Simplified Chinese, return cn; otherwise, return en
+        /// </summary>
+        private string changeLangForUpgrade()
+        {
+            string langStr = getLaunchLanguage();
+            if ("zh-CHS" == langStr)
+            {
+                return "cn";
+            }
+            return "en";
+        }
+        
+        #endregion Upgrade Handling        
+
+        private void userGuilderToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            string urlStr = "http://docs.example/software/ReleaseDoc/" + producerVersion + "_" + getLaunchLanguage() + "_quasarixhdusermanual.pdf";
+            try
+            {
+                Process.Start("IExplore.exe", urlStr);
+            }
+            catch (Exception) { }
+        }
+
+        #region Quick Actions
+
+        private void pictureBoxMoveUp_MouseEnter(object sender, EventArgs e)
+        {
+            string tooltipStr = getLanguageString("tooltipMoveUp");
+            toolTip.Show(tooltipStr, pictureBoxMoveUp, new Point(20, 20));
+        }
+
+        private void pictureBoxMoveUp_MouseLeave(object sender, EventArgs e)
+        {
+            toolTip.Hide(pictureBoxMoveUp);
+        }
+
+        private void pictureBoxMoveDown_MouseEnter(object sender, EventArgs e)
+        {
+            string tooltipStr = getLanguageString("tooltipMoveDown");
+            toolTip.Show(tooltipStr, pictureBoxMoveDown, new Point(20, 20));
+        }
+
+        private void pictureBoxMoveDown_MouseLeave(object sender, EventArgs e)
+        {
+            toolTip.Hide(pictureBoxMoveDown);
+        }
+
+        private void textBoxOutputFolder_TextChanged(object sender, EventArgs e)
+        {
+            writeDefaultSettings("OutputFolder", textBoxOutputFolder.Text);
+        }
+
+        private void listViewFinishedJobs_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Delete)
+            {
+                pictureBoxDeleteOne_Click(null, null);
+                this.listViewFinishedJobs.Focus();
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+
+        #endregion Quick Actions
+    }
+}

@@ -1,0 +1,51 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using System.Windows;
+using QuasaRix.Properties;
+
+namespace QuasaRix
+{
+    partial class TimelineBarControl
+    {
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            // 
+            // TimelineBarControl
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
+            this.BackColor = System.Drawing.Color.Transparent;
+            this.Name = "TimelineBarControl";
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.TimelineBarControl_Paint);
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+    }
+}
