@@ -58,7 +58,7 @@ namespace QuasaRix
             checkBoxKeepAspectRatio.Checked = job.videoResolutionKeepAspectRatio;
             // The complexity is stored as a list index, the same index that saveCustomizedProfile
             // writes out.
-            comboBoxEncodingComplexity.SelectedIndex = job.videoEncodingComplexity;
+            comboBoxEncodingComplexity.SelectedIndex = (int)job.videoEncodingComplexity;
 
             numericUpDownMaxkeyFrameInterval.Value = job.videoMaxKeyFrameInterval;
             textBoxMaxBitrate.Text = job.videoMaxBitrate.ToString();
@@ -1114,6 +1114,36 @@ namespace QuasaRix
                 removeJobFile(job);
             }
             listViewFinishedJobs.Items.Clear();
+        }
+
+        private void addJobToFinishedPage(JobFile job)
+        {
+            ListViewItem jobItem = new ListViewItem(job.inputFile);
+            jobItem.Tag = job;
+            jobItem.SubItems.Add(job.inputFileSize.ToString());
+            jobItem.SubItems.Add(job.jobTranscodeCompleteTime);
+            jobItem.SubItems.Add(Path.GetFileName(job.outputFile));
+            jobItem.SubItems.Add(job.outputFileSize.ToString());
+            listViewFinishedJobs.Items.Add(jobItem);
+        }
+
+        private bool isUISelectedJob(JobFile job)
+        {
+            return getSelectedJob() == job;
+        }
+
+        private void deleteJobPreviewFile(JobFile job)
+        {
+            try
+            {
+                if (File.Exists(job.previewFileName))
+                {
+                    File.Delete(job.previewFileName);
+                }
+            }
+            catch (System.Exception)
+            {
+            }
         }
 
         /// <summary>

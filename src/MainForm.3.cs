@@ -50,6 +50,119 @@ namespace QuasaRix
             }
         }
 
+        private void trackBarAudioVolume_Scroll(object sender, System.EventArgs e)
+        {
+            JobFile jobFile = getSelectedJob();
+            if (jobFile != null)
+            {
+                jobFile.audioVolume = trackBarAudioVolume.Value;
+                numericUpDownAudioVolume.Value = trackBarAudioVolume.Value;
+            }
+        }
+
+        /// <summary>
+        /// The first entry is the "auto" text and stores 0; the others are rates in Hz.
+        /// </summary>
+        private void comboBoxSampleRate_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+            JobFile jobFile = getSelectedJob();
+            if (jobFile != null && comboBoxSampleRate.SelectedIndex >= 0)
+            {
+                jobFile.audioSampleRate = 0;
+                if (comboBoxSampleRate.SelectedIndex > 0)
+                {
+                    int.TryParse(comboBoxSampleRate.SelectedItem.ToString(), out jobFile.audioSampleRate);
+                }
+            }
+        }
+
+        private void comboBoxChannels_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+            JobFile jobFile = getSelectedJob();
+            if (jobFile != null && comboBoxChannels.SelectedIndex >= 0)
+            {
+                jobFile.audioChannels = comboBoxChannels.SelectedItem.ToString();
+            }
+        }
+
+        private void numericUpDownMaxVideoBuffer_ValueChanged(object sender, System.EventArgs e)
+        {
+            JobFile jobFile = getSelectedJob();
+            if (jobFile != null)
+            {
+                jobFile.videoMaxVideoBuffer = (int)numericUpDownMaxVideoBuffer.Value;
+            }
+        }
+
+        private void numericUpDownMaxkeyFrameInterval_ValueChanged(object sender, System.EventArgs e)
+        {
+            JobFile jobFile = getSelectedJob();
+            if (jobFile != null)
+            {
+                jobFile.videoMaxKeyFrameInterval = (int)numericUpDownMaxkeyFrameInterval.Value;
+            }
+        }
+
+        private void checkBoxTwoPass_CheckedChanged(object sender, System.EventArgs e)
+        {
+            JobFile jobFile = getSelectedJob();
+            if (jobFile != null)
+            {
+                jobFile.enableTwopass = checkBoxTwoPass.Checked;
+            }
+        }
+
+        /// <summary>
+        /// Any text that does not parse, including an empty box, stores 0.
+        /// </summary>
+        private void textBoxMaxBitrate_TextChanged(object sender, System.EventArgs e)
+        {
+            JobFile jobFile = getSelectedJob();
+            if (jobFile != null)
+            {
+                int.TryParse(textBoxMaxBitrate.Text, out jobFile.videoMaxBitrate);
+            }
+        }
+
+        private void textBoxMaxBitrate_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            textBoxInputNumberOnlyCheck(e);
+        }
+
+        /// <summary>
+        /// The list index is the EncodingComplexity value.
+        /// </summary>
+        private void comboBoxEncodingComplexity_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+            JobFile jobFile = getSelectedJob();
+            if (jobFile != null && comboBoxEncodingComplexity.SelectedIndex >= 0)
+            {
+                jobFile.videoEncodingComplexity = (EncodingComplexity)comboBoxEncodingComplexity.SelectedIndex;
+            }
+        }
+
+        /// <summary>
+        /// Folds the advanced audio and video settings away under their button, or opens them.
+        /// </summary>
+        private void buttonAdvancedAV_Click(object sender, System.EventArgs e)
+        {
+            if (isAdvancedAVSettingsHidden())
+            {
+                panelAdvancedAVSettings.Height = Math.Max(groupBoxAdvancedVideo.Bottom, groupBoxAdvancedAudio.Bottom);
+                buttonAdvancedAV.Text = getLanguageString("buttonLess");
+            }
+            else
+            {
+                panelAdvancedAVSettings.Height = 25;
+                buttonAdvancedAV.Text = getLanguageString("buttonMore");
+            }
+        }
+
+        private bool isAdvancedAVSettingsHidden()
+        {
+            return panelAdvancedAVSettings.Height <= 25;
+        }
+
         /// <summary>
         /// Previews the watermark.
         /// </summary>
@@ -606,6 +719,11 @@ namespace QuasaRix
             else
             {
                 textBoxMatadataTitle.Enabled = true;
+            }
+            JobFile job = getSelectedJob();
+            if (job != null)
+            {
+                job.metadataInfo.isTitleSameAsOutputFileName = checkBoxAsFileName.Checked;
             }
         }
 

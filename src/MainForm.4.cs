@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using System.IO;
@@ -19,24 +20,6 @@ namespace QuasaRix
     /// </summary>
     public partial class MainForm : System.Windows.Forms.Form
     {
-        private const int httpRequestTimeout = 5000;
-        private const string skipVerRegkey = "Software\\QuasaRix HD\\UpgradeSkipVersion";
-        private const string laterRemindRegkey = "Software\\QuasaRix HD\\UpgradeLaterRemind";
-        private const string upgradeInstallerFileName = "C:\\temp\\QuasaRixHD_Upgrade_Setup.exe";
-        private Thread transcodingThread = null;
-        private NewVersionInfo newVersionInfoDlg = null;
-        private DownloadScreen downloadScreen = null;
-
-        public static string producerVersion;
-        public static MainForm mainFormInstance = null;
-        private System.ComponentModel.IContainer components;
-        private TextBox textBoxOutputFolder;
-        private PictureBox pictureBoxMoveUp;
-        private PictureBox pictureBoxMoveDown;
-        private ToolTip toolTip;
-        private ListView listViewFinishedJobs;
-        private string upgradeType;
-
         #region Upgrade Handling
 
         private void downloadInstaller(object installerURL)
@@ -240,6 +223,151 @@ namespace QuasaRix
                 pictureBoxDeleteOne_Click(null, null);
                 this.listViewFinishedJobs.Focus();
             }
+        }
+
+        private void listViewInput_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Delete)
+            {
+                pictureBoxDeleteOne_Click(null, null);
+                this.listViewInput.Focus();
+            }
+        }
+
+        private void pictureBoxDeleteOne_MouseEnter(object sender, EventArgs e)
+        {
+            string tooltipStr = getLanguageString("tooltipDeleteOne");
+            toolTip.Show(tooltipStr, pictureBoxDeleteOne, new Point(20, 20));
+        }
+
+        private void pictureBoxDeleteOne_MouseLeave(object sender, EventArgs e)
+        {
+            toolTip.Hide(pictureBoxDeleteOne);
+        }
+
+        private void pictureBoxDeleteAll_MouseEnter(object sender, EventArgs e)
+        {
+            string tooltipStr = getLanguageString("tooltipDeleteAll");
+            toolTip.Show(tooltipStr, pictureBoxDeleteAll, new Point(20, 20));
+        }
+
+        private void pictureBoxDeleteAll_MouseLeave(object sender, EventArgs e)
+        {
+            toolTip.Hide(pictureBoxDeleteAll);
+        }
+
+        /// <summary>
+        /// On the finished-jobs page this deletes every finished job. Otherwise it removes every
+        /// queued job that is not running or paused.
+        /// </summary>
+        private void pictureBoxDeleteAll_Click(object sender, EventArgs e)
+        {
+            if (!isShowUnfinishedJobsPage)
+            {
+                deleteAllFinishedjobs();
+                return;
+            }
+            foreach (ListViewItem item in listViewInput.Items.Cast<ListViewItem>().ToList())
+            {
+                JobFile job = (JobFile)item.Tag;
+                if (job.status != JobStatus.Transcoding && job.status != JobStatus.Pause)
+                {
+                    removeJob(job, true);
+                }
+            }
+        }
+
+        private void labelUnfinished_Click(object sender, EventArgs e)
+        {
+            showJobsPage(true);
+        }
+
+        private void labelFinished_Click(object sender, EventArgs e)
+        {
+            showJobsPage(false);
+        }
+
+        /// <summary>
+        /// Shows the queue or the finished jobs; the label of the page shown is DodgerBlue.
+        /// </summary>
+        private void showJobsPage(bool isUnfinishedPage)
+        {
+            isShowUnfinishedJobsPage = isUnfinishedPage;
+            listViewInput.Visible = isUnfinishedPage;
+            listViewFinishedJobs.Visible = !isUnfinishedPage;
+            labelUnfinished.BackColor = isUnfinishedPage ? Color.DodgerBlue : Color.Transparent;
+            labelFinished.BackColor = isUnfinishedPage ? Color.Transparent : Color.DodgerBlue;
+        }
+
+        private void labelUnfinished_MouseEnter(object sender, EventArgs e)
+        {
+            if (!isShowUnfinishedJobsPage)
+            {
+                labelUnfinished.BackColor = Color.SteelBlue;
+            }
+        }
+
+        private void labelUnfinished_MouseLeave(object sender, EventArgs e)
+        {
+            if (!isShowUnfinishedJobsPage)
+            {
+                labelUnfinished.BackColor = Color.Transparent;
+            }
+        }
+
+        private void labelFinished_MouseEnter(object sender, EventArgs e)
+        {
+            if (isShowUnfinishedJobsPage)
+            {
+                labelFinished.BackColor = Color.SteelBlue;
+            }
+        }
+
+        private void labelFinished_MouseLeave(object sender, EventArgs e)
+        {
+            if (isShowUnfinishedJobsPage)
+            {
+                labelFinished.BackColor = Color.Transparent;
+            }
+        }
+
+        /// <summary>
+        /// The Start/Pause and Stop items follow the toolbar labels; the job items need a selected
+        /// job.
+        /// </summary>
+        private void contextMenuStripInputListView_Opened(object sender, EventArgs e)
+        {
+            toolStripMenuItemStartAndPause.Text = labelStartAndPause.Text;
+            toolStripMenuItemStartAndPause.Enabled = labelStartAndPause.Enabled;
+            toolStripMenuItemStop.Text = labelStop.Text;
+            toolStripMenuItemStop.Enabled = labelStop.Enabled;
+            bool isJobSelected = getSelectedJob() != null;
+            toolStripMenuItemOpenInputFileFolder.Enabled = isJobSelected;
+            ToolStripMenuItemDeleteJob.Enabled = isJobSelected;
+            ToolStripMenuItemInputFileInfo.Enabled = isJobSelected;
+            ToolStripMenuItemDeleteAllJobs.Enabled = listViewInput.Items.Count > 0;
+        }
+
+        private void buttonOutputPreview_Click(object sender, EventArgs e)
+        {
+            JobFile job = getSelectedJob();
+            if (job != null)
+            {
+                new PreviewForm(job.previewFileName, job.previewableDuration).ShowDialog(this);
+            }
+        }
+
+        private void checkBoxShutDown_CheckedChanged(object sender, EventArgs e)
+        {
+            isShutDownAfterFinishJobs = checkBoxShutDown.Checked;
+        }
+
+        /// <summary>
+        /// New jobs start with the profile chosen now (see getDefaultProfileName).
+        /// </summary>
+        private void defaultSettingToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            writeDefaultSettings("profile", comboBoxOutputProfile.Text + ".ini");
         }
 
         protected override void Dispose(bool disposing)

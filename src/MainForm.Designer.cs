@@ -641,7 +641,7 @@ namespace QuasaRix
 			componentResourceManager.ApplyResources(this.numericUpDownWatermarkHeight, "numericUpDownWatermarkHeight");
 			NumericUpDown watermarkHeightTarget = this.numericUpDownWatermarkHeight;
 			int[] watermarkHeightMaxBits = new int[4];
-			watermarkHeightMaxBits[0] = this.httpRequestTimeout;
+			watermarkHeightMaxBits[0] = httpRequestTimeout;
 			watermarkHeightTarget.Maximum = new decimal(watermarkHeightMaxBits);
 			this.numericUpDownWatermarkHeight.Name = "numericUpDownWatermarkHeight";
 			this.numericUpDownWatermarkHeight.ValueChanged += new EventHandler(this.numericUpDownWatermarkHeight_ValueChanged);
@@ -650,7 +650,7 @@ namespace QuasaRix
 			componentResourceManager.ApplyResources(this.numericUpDownWatermarkWidth, "numericUpDownWatermarkWidth");
 			NumericUpDown watermarkWidthTarget = this.numericUpDownWatermarkWidth;
 			int[] watermarkWidthMaxBits = new int[4];
-			watermarkWidthMaxBits[0] = this.httpRequestTimeout;
+			watermarkWidthMaxBits[0] = httpRequestTimeout;
 			watermarkWidthTarget.Maximum = new decimal(watermarkWidthMaxBits);
 			this.numericUpDownWatermarkWidth.Name = "numericUpDownWatermarkWidth";
 			this.numericUpDownWatermarkWidth.ValueChanged += new EventHandler(this.numericUpDownWatermarkWidth_ValueChanged);

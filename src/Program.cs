@@ -380,7 +380,7 @@ namespace QuasaRix
         {
             JobFile job = new JobFile(inputFileName);
             job.status = JobStatus.UNDO;
-            InputFileInfo inputFileInfo = job.getInputFileInfo();
+            MediaInfo inputFileInfo = job.getInputFileInfo();
             // A file whose media info cannot be read is reported and never queued.
             if (null == inputFileInfo)
             {
@@ -630,9 +630,9 @@ namespace QuasaRix
             // The fallback is the first built-in profile name plus ".ini". A "profile" entry in
             // the settings replaces it only when it is non-empty and that file exists in the
             // profiles folder.
-            if(this.defaultProfiles.Count<String>() > 0)
+            if(defaultProfiles.Count<String>() > 0)
             {
-                strFileName = this.defaultProfiles[0] + ".ini";
+                strFileName = defaultProfiles[0] + ".ini";
             }
 
             Dictionary<string, string> defaultSettings = this.readDefaultSettings();
