@@ -6,4 +6,4 @@ cd "$(dirname "$0")"
 dotnet build QuasaRix.sln -nologo -v q
 out=tests/QuasaRix.Tests/bin/Debug/net48
 export MONO_IOMAP=all PATH="$PWD/stubs/bin:$PATH"
-HOME=$(mktemp -d) xvfb-run -a mono $out/xunit.console.exe $out/QuasaRix.Tests.dll -parallel none
+HOME=$(mktemp -d) xvfb-run -a bash -c "openbox & mono $out/xunit.console.exe $out/QuasaRix.Tests.dll -parallel none"

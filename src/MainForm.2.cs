@@ -548,7 +548,9 @@ namespace QuasaRix
         /// </summary>
         private void comboBoxOutputProfile_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // SelectedItem is null if no item is selected, and the ToString call then throws.
+            // SelectedItem is null while no item is selected, e.g. while the selected profile is
+            // being deleted; there is nothing to apply then.
+            if (comboBoxOutputProfile.SelectedItem == null) return;
             string selectedProfile = comboBoxOutputProfile.SelectedItem.ToString();
             JobFile job = getSelectedJob();
             if (job != null)

@@ -737,7 +737,7 @@ namespace QuasaRix
             {
                 try
                 {
-                    string pictureFile = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\QuasaRix_preview.png";
+                    string pictureFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "QuasaRix_preview.png");
 
                     Process myProcess = new Process();
                     myProcess.StartInfo.UseShellExecute = false;
@@ -1024,6 +1024,7 @@ namespace QuasaRix
                         break;
                     }
                 }
+                r.Close();
             }
             catch (Exception ex)
             {
