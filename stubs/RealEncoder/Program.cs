@@ -28,6 +28,9 @@ namespace RealEncoder
         [DllImport("libc", SetLastError = true)]
         static extern int kill(int pid, int sig);
 
+        [DllImport("libc", SetLastError = true)]
+        static extern int rename(string oldPath, string newPath);
+
         static BinaryWriter toProgram;
         static Process ffmpeg;
         static volatile bool stopped;
@@ -70,6 +73,7 @@ namespace RealEncoder
             public string output;
             public string inputFile;
             public double seconds;
+            public double frameRate = 25;
             public int previewInterval = 5;
             public int passCount = 1;
 
@@ -77,7 +81,7 @@ namespace RealEncoder
             {
                 args = translatePaths(args);
                 output = args.Last();
-                double maxrate = 0, frameRate = 25, keyFrameSeconds = 0, startSeconds = 0;
+                double maxrate = 0, keyFrameSeconds = 0, startSeconds = 0;
                 List<string> options = inputOptions;
                 for (int i = 0; i < args.Count - 1; i++)
                 {
@@ -140,7 +144,7 @@ namespace RealEncoder
             public string ffmpegArguments(int pass)
             {
                 string common = "-hide_banner -nostdin -loglevel warning -nostats -progress pipe:1 " + join(inputOptions) + " " + join(outputOptions)
-                                + " -c:v libx264 -pix_fmt yuv420p -c:a aac";
+                                + " -c:v libx264 -pix_fmt yuv420p -c:a aac -flush_packets 1 -cluster_time_limit 1000";
                 if (passCount == 1)
                 {
                     return common + " -f matroska " + quote(output);
@@ -181,9 +185,10 @@ namespace RealEncoder
             string line;
             while ((line = ffmpeg.StandardOutput.ReadLine()) != null)
             {
-                if (line.StartsWith("out_time_us=") && line != "out_time_us=N/A")
+                // Encoded video frames tell the progress: the audio runs ahead of what is written.
+                if (line.StartsWith("frame="))
                 {
-                    outSeconds = long.Parse(line.Substring(12)) / 1000000.0;
+                    outSeconds = long.Parse(line.Substring(6)) / job.frameRate;
                 }
                 else if (line.StartsWith("total_size=") && line != "total_size=N/A")
                 {
@@ -204,7 +209,9 @@ namespace RealEncoder
                         if (outSeconds >= nextPreview && File.Exists(job.output))
                         {
                             string previewFile = job.output + ".preview.mkv";
-                            File.Copy(job.output, previewFile, true);
+                            // Replaced in one step, so that a reader never sees half a copy.
+                            File.Copy(job.output, previewFile + ".part", true);
+                            rename(previewFile + ".part", previewFile);
                             send(msg_PreviewFile, (long)outSeconds, previewFile);
                             nextPreview = outSeconds + previewInterval;
                         }
