@@ -46,6 +46,8 @@ namespace QuasaRix
                 Button button = new Button();
                 button.Text = mainForm.getLanguageString("button" + id);
                 button.SetBounds(10 + i * 117, 262, 109, 28);
+                // Ends ShowDialog before the handler runs; hiding it alone does not under Mono.
+                button.DialogResult = DialogResult.OK;
                 button.Click += (sender, e) => this.mainForm.newVersionInfoDlgHandler(id, newVersion, installerURL);
                 Controls.Add(button);
             }

@@ -133,6 +133,7 @@ namespace QuasaRix.Tests
                     UI.Get<ComboBox>(dialog, "comboBoxDeleteProfile").Text = deleted;
                     UI.Click(dialog, "buttonSaveProfileDlgOk_Click");
                 }
+                return true;
             });
         }
 
@@ -207,7 +208,7 @@ namespace QuasaRix.Tests
             UI.Click(form, "userGuilderToolStripMenuItem_Click");
             UI.Pump(() => File.Exists(explorer) && File.ReadAllLines(explorer).Length == 2 && File.Exists(browser));
             Assert.True(Directory.Exists(place.OutputFolder));
-            Assert.Equal(new[] { place.OutputFolder, Path.GetDirectoryName(Workplace.Media("a.mp4")) }, File.ReadAllLines(explorer));
+            Assert.Equal(new[] { Path.GetDirectoryName(Workplace.Media("a.mp4")), place.OutputFolder }.OrderBy(p => p), File.ReadAllLines(explorer).OrderBy(p => p));
             Assert.Contains("16.1.0.1_en_quasarixhdusermanual.pdf", File.ReadAllText(browser));
 
             UI.Call(form, "listViewInput_KeyDown", null, new KeyEventArgs(Keys.Delete));

@@ -54,25 +54,28 @@ namespace QuasaRix.Tests
             }
         }
 
+        public static void Wait(double seconds)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            Pump(() => watch.Elapsed.TotalSeconds > seconds);
+        }
+
         /// <summary>
-        /// Runs action while every other window that opens is answered with answer (after
-        /// respond, when given, has acted on it); returns their titles and texts.
+        /// Runs action while every other window that opens is answered with answer, unless
+        /// respond, given the window first, has dealt with it; returns their titles and texts.
         /// </summary>
-        public static List<string> AnswerDialogs(Action action, DialogResult answer = DialogResult.OK, Action<Form> respond = null)
+        public static List<string> AnswerDialogs(Action action, DialogResult answer = DialogResult.OK, Func<Form, bool> respond = null)
         {
             List<string> seen = new List<string>();
+            HashSet<Form> known = new HashSet<Form>();
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
             timer.Tick += (sender, e) =>
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !(f is MainForm) && f.Visible).ToList())
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !(f is MainForm) && f.Visible && known.Add(f)).ToList())
                 {
                     FieldInfo message = form.GetType().GetField("msgbox_text", Any);
                     seen.Add(form.Text + ": " + (message != null ? message.GetValue(form) + " " : "") + string.Join(" ", Texts(form)));
-                    if (respond != null)
-                    {
-                        respond(form);
-                    }
-                    if (form.Visible)
+                    if ((respond == null || !respond(form)) && form.Visible)
                     {
                         form.DialogResult = answer;
                         form.Close();
@@ -114,8 +117,13 @@ namespace QuasaRix.Tests
         {
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
-            File.WriteAllText(settingsFile, originalSettings.Replace("8765", "1"));
+            PointUpgradeAt("http://127.0.0.1:1/serverlist.txt");
             Directory.GetFiles(Application.StartupPath + "/profiles", "*.ini").Where(p => !MainForm.defaultProfiles.Contains(Path.GetFileNameWithoutExtension(p))).ToList().ForEach(File.Delete);
+        }
+
+        public void PointUpgradeAt(string url)
+        {
+            File.WriteAllText(settingsFile, originalSettings.Replace("http://127.0.0.1:8765/serverlist.txt", url));
         }
 
         public string OutputFolder
