@@ -301,33 +301,32 @@ namespace QuasaRix
 
         private void labelUnfinished_MouseEnter(object sender, EventArgs e)
         {
-            if (!isShowUnfinishedJobsPage)
-            {
-                labelUnfinished.BackColor = Color.SteelBlue;
-            }
+            highlightInactivePageLabel(labelUnfinished, !isShowUnfinishedJobsPage, Color.SteelBlue);
         }
 
         private void labelUnfinished_MouseLeave(object sender, EventArgs e)
         {
-            if (!isShowUnfinishedJobsPage)
-            {
-                labelUnfinished.BackColor = Color.Transparent;
-            }
+            highlightInactivePageLabel(labelUnfinished, !isShowUnfinishedJobsPage, Color.Transparent);
         }
 
         private void labelFinished_MouseEnter(object sender, EventArgs e)
         {
-            if (isShowUnfinishedJobsPage)
-            {
-                labelFinished.BackColor = Color.SteelBlue;
-            }
+            highlightInactivePageLabel(labelFinished, isShowUnfinishedJobsPage, Color.SteelBlue);
         }
 
         private void labelFinished_MouseLeave(object sender, EventArgs e)
         {
-            if (isShowUnfinishedJobsPage)
+            highlightInactivePageLabel(labelFinished, isShowUnfinishedJobsPage, Color.Transparent);
+        }
+
+        /// <summary>
+        /// Only the label of the page not shown follows the mouse.
+        /// </summary>
+        private void highlightInactivePageLabel(Label label, bool isInactive, Color color)
+        {
+            if (isInactive)
             {
-                labelFinished.BackColor = Color.Transparent;
+                label.BackColor = color;
             }
         }
 

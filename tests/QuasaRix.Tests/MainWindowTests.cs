@@ -6,20 +6,8 @@ using Xunit;
 
 namespace QuasaRix.Tests
 {
-    public class MainWindowTests : IDisposable
+    public class MainWindowTests : WindowTest
     {
-        readonly Workplace place = new Workplace();
-
-        public void Dispose()
-        {
-            place.Dispose();
-        }
-
-        static T Get<T>(MainForm form, string field)
-        {
-            return UI.Get<T>(form, field);
-        }
-
         [Fact]
         public void WindowOpensWithQueueToolbarSettingsAndMenus()
         {

@@ -101,10 +101,28 @@ namespace QuasaRix.Tests
     }
 
     /// <summary>
+    /// A test of the main window, in a workplace of its own.
+    /// </summary>
+    public abstract class WindowTest : IDisposable
+    {
+        protected readonly Workplace place = new Workplace();
+
+        public void Dispose()
+        {
+            place.Dispose();
+        }
+
+        protected static T Get<T>(MainForm form, string field)
+        {
+            return UI.Get<T>(form, field);
+        }
+    }
+
+    /// <summary>
     /// A fresh place for the program's saved state (settings file, workspace, registry, output
     /// folder) and the media the tests feed it, made with ffmpeg.
     /// </summary>
-    class Workplace : IDisposable
+    public class Workplace : IDisposable
     {
         static readonly string settingsFile = Application.StartupPath + "/defaultSettings.ini";
         static readonly string originalSettings = File.ReadAllText(settingsFile);

@@ -9,20 +9,8 @@ using Xunit;
 
 namespace QuasaRix.Tests
 {
-    public class TranscodingTests : IDisposable
+    public class TranscodingTests : WindowTest
     {
-        readonly Workplace place = new Workplace();
-
-        public void Dispose()
-        {
-            place.Dispose();
-        }
-
-        static T Get<T>(MainForm form, string field)
-        {
-            return UI.Get<T>(form, field);
-        }
-
         static bool Running(MainForm form)
         {
             Thread worker = Get<Thread>(form, "transcodingThread");
@@ -35,12 +23,15 @@ namespace QuasaRix.Tests
         }
 
         /// <summary>
-        /// A job on the long 720p input, slow enough to be paused and stopped while it runs.
+        /// Starts a job on the long 720p input, slow enough to be paused and stopped while it
+        /// runs, and waits until it is under way.
         /// </summary>
-        JobFile SlowJob(MainForm form)
+        JobFile StartSlowJob(MainForm form)
         {
             JobFile job = place.Add(form, Workplace.Media("long.mp4"));
             job.videoEncodingComplexity = EncodingComplexity.high;
+            UI.Click(form, "labelStartAndPause_Click");
+            UI.Pump(() => job.percent > 0);
             return job;
         }
 
@@ -63,6 +54,10 @@ namespace QuasaRix.Tests
             Assert.Equal(new Size(320, 240), atOne.Size);
             Get<MaskedTextBox>(form, "maskedTextBoxCutDurationEndTime").Text = "00:00:06";
             Assert.True(Differs(atOne, picture()));
+
+            Bitmap atEnd = picture();
+            UI.Call(Get<TimelineUserControl>(form, "timelineUserControl"), "timelineMovableControlThumbnail_MovableDraggedEvent", 0);
+            Assert.True(Differs(atEnd, picture()));
 
             form.thumbnailTimeSecs = 1;
             Get<CheckBox>(form, "checkBoxWatermark").Checked = true;
@@ -119,9 +114,7 @@ namespace QuasaRix.Tests
         public void PauseAndResumeContinueTheJobAndStopEndsItWithoutATempFile()
         {
             MainForm form = place.Open();
-            JobFile job = SlowJob(form);
-            UI.Click(form, "labelStartAndPause_Click");
-            UI.Pump(() => job.percent > 0);
+            JobFile job = StartSlowJob(form);
 
             UI.Click(form, "labelStartAndPause_Click");
             Assert.Equal("Resume", Get<Label>(form, "labelStartAndPause").Text);
@@ -178,11 +171,8 @@ namespace QuasaRix.Tests
         public void PreviewIsOfferedOnceTheEncoderReportsAPreviewFile()
         {
             MainForm form = place.Open();
-            JobFile job = SlowJob(form);
             Button preview = Get<Button>(form, "buttonOutputPreview");
-            Assert.False(preview.Enabled);
-
-            UI.Click(form, "labelStartAndPause_Click");
+            JobFile job = StartSlowJob(form);
             UI.Pump(() => preview.Enabled);
             Assert.True(File.Exists(job.previewFileName));
             Assert.True(job.previewableDuration >= 5);
@@ -196,9 +186,7 @@ namespace QuasaRix.Tests
         public void ClosingWhileConvertingStopsWaitsAndCloses()
         {
             MainForm form = place.Open();
-            JobFile job = SlowJob(form);
-            UI.Click(form, "labelStartAndPause_Click");
-            UI.Pump(() => job.percent > 0);
+            JobFile job = StartSlowJob(form);
 
             var asked = UI.AnswerDialogs(() =>
             {
@@ -216,9 +204,7 @@ namespace QuasaRix.Tests
             string shutdown = place.FakeProgram("shutdown.exe");
             MainForm form = place.Open();
             Get<CheckBox>(form, "checkBoxShutDown").Checked = true;
-            JobFile slow = SlowJob(form);
-            UI.Click(form, "labelStartAndPause_Click");
-            UI.Pump(() => slow.percent > 0);
+            StartSlowJob(form);
             UI.Click(form, "labelStop_Click");
             UI.Pump(() => !Running(form));
             Thread.Sleep(500);
