@@ -58,6 +58,10 @@ namespace RealEncoder
             {
                 result = runFfmpeg(job.ffmpegArguments(pass), job, pass - 1, job.passCount, job.previewInterval);
             }
+            foreach (string passLog in Directory.GetFiles(Path.GetDirectoryName(job.output), Path.GetFileName(job.output) + ".pass*"))
+            {
+                File.Delete(passLog);
+            }
             send(msg_JobDone, stopped && result == 0 ? -1 : result, "");
             client.Close();
             return result;
