@@ -43,7 +43,7 @@ namespace RealEncoder
             string msgPort = takeOption(arguments, "-msgport");
             if (msgPort == null)
             {
-                return runFfmpeg("-hide_banner -nostdin -loglevel error " + join(translatePaths(arguments)), null, 0, 1, 0);
+                return runFfmpeg("-hide_banner -nostdin -loglevel error " + join(translatePaths(arguments)), null, 0, 1);
             }
 
             TcpClient client = new TcpClient("127.0.0.1", int.Parse(msgPort));
@@ -56,7 +56,7 @@ namespace RealEncoder
             workingTime.Start();
             for (int pass = 1; pass <= job.passCount && result == 0 && !stopped; pass++)
             {
-                result = runFfmpeg(job.ffmpegArguments(pass), job, pass - 1, job.passCount, job.previewInterval);
+                result = runFfmpeg(job.ffmpegArguments(pass), job, pass - 1, job.passCount);
             }
             foreach (string passLog in Directory.GetFiles(Path.GetDirectoryName(job.output), Path.GetFileName(job.output) + ".pass*"))
             {
@@ -161,10 +161,10 @@ namespace RealEncoder
 
         /// <summary>
         /// Runs ffmpeg and, when it reports progress, passes percent (this pass's share of the
-        /// whole), remaining seconds, bytes written and every previewInterval seconds a copy of the
+        /// whole), remaining seconds, bytes written and every job.previewInterval seconds a copy of the
         /// output so far on to the program. Returns ffmpeg's exit code.
         /// </summary>
-        static int runFfmpeg(string arguments, Job job, int passesDone, int passCount, int previewInterval)
+        static int runFfmpeg(string arguments, Job job, int passesDone, int passCount)
         {
             ProcessStartInfo startInfo = new ProcessStartInfo("ffmpeg", arguments);
             startInfo.UseShellExecute = false;
@@ -185,7 +185,7 @@ namespace RealEncoder
 
             double outSeconds = 0;
             long size = 0;
-            double nextPreview = previewInterval;
+            double nextPreview = job.previewInterval;
             string line;
             while ((line = ffmpeg.StandardOutput.ReadLine()) != null)
             {
@@ -217,7 +217,7 @@ namespace RealEncoder
                             File.Copy(job.output, previewFile + ".part", true);
                             rename(previewFile + ".part", previewFile);
                             send(msg_PreviewFile, (long)outSeconds, previewFile);
-                            nextPreview = outSeconds + previewInterval;
+                            nextPreview = outSeconds + job.previewInterval;
                         }
                     }
                 }
