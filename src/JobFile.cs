@@ -306,13 +306,14 @@ namespace QuasaRix
             {
                 cmdstr = cmdstr + " -ac " + 0;
             }
-            // A sample rate of 0 means no rate was chosen. This reads inputFileInfo directly, so
-            // the input must already have been probed, or this throws.
+            // A sample rate of 0 means no rate was chosen: a 44100 or 48000 Hz source keeps its
+            // rate. This reads inputFileInfo directly, so the input must already have been
+            // probed, or this throws.
             if (audioSampleRate == 0)
             {
                 if (inputFileInfo.audioSampleRate == "44100" || inputFileInfo.audioSampleRate == "48000")
                 {
-                    cmdstr = cmdstr + " -ar " + audioSampleRate;
+                    cmdstr = cmdstr + " -ar " + inputFileInfo.audioSampleRate;
                 }
                 else
                 {
@@ -417,8 +418,8 @@ namespace QuasaRix
         /// <summary>
         /// Returns &lt;root of the output
         /// drive&gt;\QuasaRixHDWorkspace\&lt;prefix&gt;_&lt;output file name&gt;, creating the
-        /// folder as hidden the first time. Any IO error is swallowed and an empty string is
-        /// returned, which toCommandString then puts in as the output path.
+        /// folder as hidden the first time. An IO error is passed on to the caller, so the job
+        /// fails with its message.
         /// </summary>
         public string getTranscodingTempFileName(string outputFileName, string tempFilePrefix)
         {
@@ -439,8 +440,9 @@ namespace QuasaRix
                 string tempFileName = Path.GetFileName(outputFileName);
                 targetFileName = workSpacePath + "\\" + tempFilePrefix + "_" + tempFileName;
             }
-            catch (Exception e)
+            catch (Exception)
             {
+                throw;
             }
             return targetFileName;
         }
@@ -544,11 +546,11 @@ namespace QuasaRix
                 root.Add("ClipVideoInfo", clipVideoInfo);
 
 
-                // The writer is closed only when Write succeeds. An exception leaves it open until
-                // it is collected.
-                StreamWriter sw = new StreamWriter(fileName, false, Encoding.UTF8);
-                sw.Write(root.ToString());
-                sw.Close();
+                // The writer is closed whether or not Write succeeds.
+                using (StreamWriter sw = new StreamWriter(fileName, false, Encoding.UTF8))
+                {
+                    sw.Write(root.ToString());
+                }
             }
             catch (Exception e)
             {
@@ -569,9 +571,10 @@ namespace QuasaRix
             try
             {
                 string jsonString = null;
-                StreamReader sr = new StreamReader(fileName, Encoding.UTF8);
-                jsonString = sr.ReadToEnd();
-                sr.Close();
+                using (StreamReader sr = new StreamReader(fileName, Encoding.UTF8))
+                {
+                    jsonString = sr.ReadToEnd();
+                }
 
                 JObject root = JObject.Parse(jsonString);
                 if (root != null)

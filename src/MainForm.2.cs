@@ -902,6 +902,7 @@ namespace QuasaRix
             }
             SaveProfileDlg dlg = new SaveProfileDlg(this, profileNames);
             dlg.ShowDialog(this);
+            dlg.Dispose();
         }
 
 
@@ -969,15 +970,18 @@ namespace QuasaRix
                 streamWriter.WriteLine(audioVolumeStr);
 
                 // The list is updated only after the file is written. Any failure skips this step
-                // and is swallowed without a message.
+                // and is shown in a message.
                 streamWriter.Close();
-                // The name is added even when it is already listed, so saving over an existing
-                // profile shows it twice.
-                comboBoxOutputProfile.Items.Add(profileName);
+                // A name already listed is not added again.
+                if (!comboBoxOutputProfile.Items.Contains(profileName))
+                {
+                    comboBoxOutputProfile.Items.Add(profileName);
+                }
                 comboBoxOutputProfile.Text = profileName;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 

@@ -791,6 +791,7 @@ namespace QuasaRix
                     myProcess.StartInfo.CreateNoWindow = true;
                     myProcess.Start();
                     myProcess.WaitForExit();
+                    myProcess.Close();
 
                     if (File.Exists(pictureFile))
                     {
@@ -1010,21 +1011,22 @@ namespace QuasaRix
             string iniFilePath = (Application.StartupPath + @"\defaultSettings.ini");
             try
             {
-                StreamReader r = new StreamReader(iniFilePath, Encoding.Default);
-                while ((outputStr = r.ReadLine()) != null)
+                using (StreamReader r = new StreamReader(iniFilePath, Encoding.Default))
                 {
-                    if (outputStr.StartsWith("upgradeServer"))
+                    while ((outputStr = r.ReadLine()) != null)
                     {
-                        int sepIndex = outputStr.IndexOf("=");
-                        if (sepIndex == -1)
+                        if (outputStr.StartsWith("upgradeServer"))
                         {
+                            int sepIndex = outputStr.IndexOf("=");
+                            if (sepIndex == -1)
+                            {
+                                break;
+                            }
+                            upgradeServerUrl = outputStr.Substring(sepIndex + 1).Trim();
                             break;
                         }
-                        upgradeServerUrl = outputStr.Substring(sepIndex + 1).Trim();
-                        break;
                     }
                 }
-                r.Close();
             }
             catch (Exception ex)
             {
@@ -1199,6 +1201,7 @@ namespace QuasaRix
                 {
                     outputValue = openReg.ToString();
                 }
+                skipverSubKey.Close();
             }
 
             return outputValue;

@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Management;
 using System.Net;
+using System.Security.Cryptography.X509Certificates;
 
 
 namespace QuasaRix
@@ -34,12 +35,14 @@ namespace QuasaRix
             byte[] buffer = new byte[blockSize];
             long downloadedBytes = 0;
             long totolBytes = 0;
+            BinaryWriter bw = null;
+            HttpWebResponse webResponse = null;
             try
             {
-                BinaryWriter bw = new BinaryWriter(new FileStream(upgradeInstallerFileName, FileMode.Create));
+                bw = new BinaryWriter(new FileStream(upgradeInstallerFileName, FileMode.Create));
                 HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create((string)installerURL);
                 webRequest.Timeout = httpRequestTimeout;
-                HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
+                webResponse = (HttpWebResponse)webRequest.GetResponse();
                 totolBytes = webResponse.ContentLength;
 
                 Stream responseStream = webResponse.GetResponseStream();
@@ -61,14 +64,24 @@ namespace QuasaRix
                     responseStream.Close();
                     responseStream.Dispose();
                 }
-                webResponse.Close();
-                bw.Close();
             }
             catch (Exception)
             {
                 downloadedBytes = 0;
             }
-            if (downloadedBytes > 0 && totolBytes == downloadedBytes)
+            finally
+            {
+                if (webResponse != null)
+                {
+                    webResponse.Close();
+                }
+                if (bw != null)
+                {
+                    bw.Close();
+                }
+            }
+            // Only a whole installer signed by this program's publisher counts as downloaded.
+            if (downloadedBytes > 0 && totolBytes == downloadedBytes && isInstallerSigned(upgradeInstallerFileName))
             {
                 retVal = true;
             }
@@ -97,6 +110,8 @@ namespace QuasaRix
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message);
+                MessageBox.Show(ex.Message, getLanguageString("upgradeFailedCaption"), MessageBoxButtons.OK);
+                return;
             }
 
             if(this.transcodingThread != null &&  this.transcodingThread.IsAlive)
@@ -149,6 +164,75 @@ namespace QuasaRix
             Mixpanel.getInstance().track("Upgrade", tmpPropertyList);
         }
 
+        /// <summary>
+        /// True when Windows finds the file's Authenticode signature valid and the file is signed
+        /// by the publisher that signed this program; an unsigned or altered file is not trusted.
+        /// </summary>
+        private static bool isInstallerSigned(string fileName)
+        {
+            IntPtr fileInfo = IntPtr.Zero;
+            try
+            {
+                if (X509Certificate.CreateFromSignedFile(fileName).Subject != X509Certificate.CreateFromSignedFile(Application.ExecutablePath).Subject)
+                {
+                    return false;
+                }
+                WINTRUST_FILE_INFO file = new WINTRUST_FILE_INFO();
+                file.cbStruct = Marshal.SizeOf(typeof(WINTRUST_FILE_INFO));
+                file.pcwszFilePath = fileName;
+                fileInfo = Marshal.AllocHGlobal(file.cbStruct);
+                Marshal.StructureToPtr(file, fileInfo, false);
+                WINTRUST_DATA data = new WINTRUST_DATA();
+                data.cbStruct = Marshal.SizeOf(typeof(WINTRUST_DATA));
+                data.dwUIChoice = 2;        // WTD_UI_NONE
+                data.dwUnionChoice = 1;     // WTD_CHOICE_FILE
+                data.pFile = fileInfo;
+                Guid verifyV2 = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");    // WINTRUST_ACTION_GENERIC_VERIFY_V2
+                return WinVerifyTrust(IntPtr.Zero, ref verifyV2, ref data) == 0;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            finally
+            {
+                if (fileInfo != IntPtr.Zero)
+                {
+                    Marshal.DestroyStructure(fileInfo, typeof(WINTRUST_FILE_INFO));
+                    Marshal.FreeHGlobal(fileInfo);
+                }
+            }
+        }
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct WINTRUST_FILE_INFO
+        {
+            public int cbStruct;
+            public string pcwszFilePath;
+            public IntPtr hFile;
+            public IntPtr pgKnownSubject;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct WINTRUST_DATA
+        {
+            public int cbStruct;
+            public IntPtr pPolicyCallbackData;
+            public IntPtr pSIPClientData;
+            public int dwUIChoice;
+            public int fdwRevocationChecks;
+            public int dwUnionChoice;
+            public IntPtr pFile;
+            public int dwStateAction;
+            public IntPtr hWVTStateData;
+            public IntPtr pwszURLReference;
+            public int dwProvFlags;
+            public int dwUIContext;
+        }
+
+        [DllImport("wintrust.dll")]
+        private static extern int WinVerifyTrust(IntPtr hwnd, ref Guid pgActionID, ref WINTRUST_DATA pWVTData);
+
         //update registry value
         private bool setRegistryValue(string keyStr, string newValue)
         {
@@ -157,6 +241,7 @@ namespace QuasaRix
             if (subKey != null)
             {
                 subKey.SetValue("", newValue);
+                subKey.Close();
                 return true;
             }
             return false;
@@ -184,7 +269,10 @@ namespace QuasaRix
             {
                 Process.Start("IExplore.exe", urlStr);
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         #region Quick Actions

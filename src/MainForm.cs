@@ -302,12 +302,12 @@ namespace QuasaRix
             // get default output folder
             outputFolder = readOutputFolder();
             // With no saved output folder, the ready drive with the most free space is used; if no
-            // drive is ready, the default stays on C:.
+            // drive is ready, the default is the root of C:.
             if (outputFolder.Length == 0)
             {
                 DriveInfo[] allDrives = DriveInfo.GetDrives();
                 int i = 0;
-                string driveName = "C:";
+                string driveName = "C:\\";
                 long space = 0;
                 for (; i < allDrives.Length; ++i)
                 {
@@ -691,6 +691,7 @@ namespace QuasaRix
                 // Standard output is read to the end before waiting, so ffprobe cannot block on a
                 // full output pipe.
                 p.WaitForExit();
+                p.Close();
 
                 // With empty output, no details are filled in, yet the method still returns true.
                 if (output.Length > 0)

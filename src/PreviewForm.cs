@@ -113,8 +113,9 @@ namespace QuasaRix
 					// every edge, its normal result is kept.
 					base.WndProc(ref m);
 					// LParam holds the pointer in screen coordinates: x in the low 16 bits, y in
-					// the next 16.
-					Point p = new Point((int)m.LParam & 0xffff, (int)m.LParam >> 16 & 0xffff);
+					// the next 16, each signed, as left of or above the primary monitor they are
+					// negative.
+					Point p = new Point((short)((long)m.LParam & 0xffff), (short)((long)m.LParam >> 16 & 0xffff));
 					p = PointToClient(p);
 
                     //鼠标指针发生变化(缩放窗体.鼠标变成两端箭头指针)
@@ -315,11 +316,14 @@ namespace QuasaRix
                 IntPtr intPtr = Marshal.AllocCoTaskMem(4);
                 IPin[] pins = new IPin[1];
                 // Next returns 0 while it still fetches a pin. Each source output pin is rendered
-                // in turn.
+                // in turn and released, then the enumerator and the fetched count.
                 while (emPins.Next(1, pins, intPtr) == 0)
                 {
                     m_FilterGraphManager.Render(pins[0]);
+                    Marshal.ReleaseComObject(pins[0]);
                 }
+                Marshal.ReleaseComObject(emPins);
+                Marshal.FreeCoTaskMem(intPtr);
 
                 // 媒体控制、事件等接口
                 this.m_MediaControl = (m_FilterGraphManager as IMediaControl);

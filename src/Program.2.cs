@@ -39,14 +39,14 @@ namespace QuasaRix
         private static Process RunningInstance()
         {
             Process current = Process.GetCurrentProcess();
-            // Candidates are matched only by process name.
+            // Candidates are matched by process name, then by the executable they run from.
             Process[] processes = Process.GetProcessesByName(current.ProcessName);
            
             //Loop through the running processes in with the same name 
             foreach (Process process in processes)
             {
                 //Ignore the current process 
-                if ((process.Id != current.Id) && (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == current.MainModule.FileName))
+                if ((process.Id != current.Id) && (System.Reflection.Assembly.GetExecutingAssembly().Location.Replace("/", "\\") == process.MainModule.FileName))
                 {
                     //Make sure that the process is running from the exe file.   
                     //Return the other process instance.   

@@ -54,11 +54,10 @@ namespace QuasaRix
             }
 
             // Suggested name: "custom_define", then "custom_define_1", "custom_define_2"... until
-            // unused. This check is case-sensitive against the original list, unlike the check on
-            // Ok.
+            // unused. Like the check on Ok, this ignores letter case.
             string usableProfileName = "custom_define";
             int num = 1;
-            while (profileNameList.Contains(usableProfileName))
+            while (profileList.Contains(usableProfileName))
             {
                 usableProfileName = "custom_define_" + num;
                 num++;

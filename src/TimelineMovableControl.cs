@@ -101,12 +101,12 @@ namespace QuasaRix
         }
 
         /// <summary>
-        /// Arrow keys are claimed as input so KeyDown receives them instead of focus navigation. Up
-        /// and Down are not claimed here.
+        /// Left and Right, also with Shift, are claimed as input so KeyDown receives them instead
+        /// of focus navigation. Up and Down are not claimed here.
         /// </summary>
         protected override bool IsInputKey(Keys keyData)
         {
-            if (keyData == Keys.Left || keyData == Keys.Right)
+            if ((keyData & ~Keys.Shift) == Keys.Left || (keyData & ~Keys.Shift) == Keys.Right)
             {
                 return true;
             }
@@ -127,12 +127,13 @@ namespace QuasaRix
         }
 
         /// <summary>
-        /// Passes the unclamped value to the event and to LastKnownPositionX, so the event can
-        /// report a value outside MinX..MaxX.
+        /// The event and LastKnownPositionX get the position after clamping to MinX..MaxX, so a
+        /// move past a bound reports the bound once.
         /// </summary>
         private void SetPosAndSendEvent(int pos)
         {
             PositionX = pos;
+            pos = PositionX;
             if (pos != LastKnownPositionX)
             {
                 LastKnownPositionX = pos;
@@ -150,7 +151,7 @@ namespace QuasaRix
             // it.
             Rectangle rcbg = new Rectangle(0, Location.Y, TriangleBackground.Width, TriangleBackground.Height);
             rcSource = new Rectangle(0, 0, TriangleBackground.Width, TriangleBackground.Height);
-            e.Graphics.DrawImage(QuasaRix.Properties.Resources.file_title_bg, rcSource, rcbg, GraphicsUnit.Pixel); //get rid of bg
+            e.Graphics.DrawImage(TriangleBackground, rcSource, rcbg, GraphicsUnit.Pixel); //get rid of bg
             
             if (!Enabled && DisabledImage != null)
             {

@@ -55,13 +55,13 @@ namespace QuasaRix
             get { return _CurrentSeconds; }
             set 
             {
-                // The label is refreshed before UpdateControls clamps the value, so an
-                // out-of-range value can show briefly in the text.
+                // The label is refreshed after UpdateControls clamps the value, so it never
+                // shows a time beyond MaxSeconds.
                 _CurrentSeconds = value;
 
-                UpdateDurationLabel();
-
                 UpdateControls();
+
+                UpdateDurationLabel();
 
             }
         }
@@ -72,8 +72,8 @@ namespace QuasaRix
             set 
             {
                 _MaxSeconds = value;
-                UpdateDurationLabel();
                 UpdateControls();
+                UpdateDurationLabel();
             }
         }
 

@@ -224,6 +224,7 @@ namespace QuasaRix
 
                 if (this.m_FilterGraphManager != null)
                 {
+                    Marshal.ReleaseComObject(this.m_FilterGraphManager);
                     this.m_FilterGraphManager = null;
                 }
             }
@@ -236,6 +237,11 @@ namespace QuasaRix
         {
             try
             {
+                // A graph left by an earlier start that failed is released first.
+                if (this.m_FilterGraphManager != null)
+                {
+                    closePlayer();
+                }
                 // 实例化 FilterGraph 组件
                 this.m_FilterGraphManager = new FilterGraph() as IGraphBuilder;
 
@@ -268,7 +274,12 @@ namespace QuasaRix
                 IntPtr fetched = Marshal.AllocCoTaskMem(4);
                 IPin[] pins = new IPin[1];
                 while (0 == enumPins.Next(1, pins, fetched))
+                {
                     this.m_FilterGraphManager.Render(pins[0]);
+                    Marshal.ReleaseComObject(pins[0]);
+                }
+                Marshal.ReleaseComObject(enumPins);
+                Marshal.FreeCoTaskMem(fetched);
 
                 // Get a series of interfaces
                 this.m_MediaControl = this.m_FilterGraphManager as IMediaControl;
@@ -388,7 +399,7 @@ namespace QuasaRix
                     progressValue = this.progressBarPlayProgress.Maximum;
                 }
                 this.progressBarPlayProgress.Value = progressValue;
-                this.progressBarPlayProgress.Value = progressValue - 1;
+                this.progressBarPlayProgress.Value = Math.Max(progressValue - 1, 0);
             }
         }
 
@@ -397,6 +408,11 @@ namespace QuasaRix
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                closePlayer();
+                playerTimer.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -91,8 +91,8 @@ namespace QuasaRix.Tests
             string filters = command.Substring(command.IndexOf(" -vf \"") + 6);
             Assert.StartsWith(" crop=300:200:1:2[cropOut];movie=>" + Workplace.Media("wm.png") + ">,scale=0:0,lut=a=val*0.7[watermark];[cropOut][watermark]overlay=0:0,subtitles=>", filters);
             Assert.Contains(" -metadata title=\"say \\\"hi\\\" C:\\\\\"", command);
-            // No sample rate chosen: a 48000 Hz input keeps its rate (0), any other gets 44100.
-            Assert.Contains(" -ar 0 ", command);
+            // No sample rate chosen: a 48000 Hz input keeps its rate, any other gets 44100.
+            Assert.Contains(" -ar 48000 ", command);
             Assert.EndsWith(" \"" + job.tempOutputFileName + "\"", command);
             Assert.Contains(job.tempOutputFilePrefix + "_a.rmhd", job.tempOutputFileName);
 

@@ -59,6 +59,14 @@ namespace QuasaRix.Tests
             UI.Call(Get<TimelineUserControl>(form, "timelineUserControl"), "timelineMovableControlThumbnail_MovableDraggedEvent", 0);
             Assert.True(Differs(atEnd, picture()));
 
+            // Shift with an arrow key is taken by the thumb, not by focus navigation, and moves it
+            // ten pixels.
+            TimelineMovableControl thumb = UI.Get<TimelineMovableControl>(Get<TimelineUserControl>(form, "timelineUserControl"), "timelineMovableControlThumbnail");
+            Assert.True((bool)UI.Call(thumb, "IsInputKey", Keys.Shift | Keys.Right));
+            int x = thumb.PositionX;
+            UI.Call(thumb, "TimelineMovableControl_KeyDown", null, new KeyEventArgs(Keys.Shift | Keys.Right));
+            Assert.Equal(x + 10, thumb.PositionX);
+
             form.thumbnailTimeSecs = 1;
             Get<CheckBox>(form, "checkBoxWatermark").Checked = true;
             Get<NumericUpDown>(form, "numericUpDownWatermarkWidth").Value = 64;

@@ -114,19 +114,23 @@ namespace QuasaRix.Tests
         }
 
         [Fact]
-        public void UpdateDownloadsTheWholeInstallerAndClosesTheProgram()
+        public void UpdateDownloadsTheWholeInstallerButRunsNoUnsignedOne()
         {
             Offer("16.2.0.0");
             string[] shownAtStart;
             MainForm form = Open(out shownAtStart);
             Assert.Contains("QuasaRix HD 16.2.0.0 is available. Faster and smaller.", Assert.Single(shownAtStart));
 
-            string[] shown = CheckForUpdate(form, Press("Update"), () => form.IsDisposed);
+            string[] shown = CheckForUpdate(form, Press("Update"), () => form.IsDisposed || UI.Get<DownloadScreen>(form, "downloadScreen") != null
+                && !UI.Get<DownloadScreen>(form, "downloadScreen").Visible && Application.OpenForms.Cast<Form>().All(f => f is MainForm || !f.Visible));
             Assert.StartsWith("New version: QuasaRix HD 16.2.0.0 is available.", shown[0]);
             DownloadScreen download = UI.Get<DownloadScreen>(form, "downloadScreen");
             Assert.Equal("Downloading update", download.Text);
             Assert.Equal("100%", UI.Get<Label>(download, "labelPercent").Text);
             Assert.Equal(installer, File.ReadAllBytes("C:/temp/QuasaRixHD_Upgrade_Setup.exe"));
+            // The installer carries no signature of the program's publisher, so it is not run.
+            Assert.Contains("The update could not be downloaded.", shown.Last());
+            Assert.False(form.IsDisposed);
         }
 
         [Fact]
