@@ -367,19 +367,19 @@ namespace QuasaRix
             // add watermark and subtitle to output file
             if (isAddWatermark && watermarkInfo.watermarkFile.Length > 0 && File.Exists(watermarkInfo.watermarkFile))
             {
-                string watermarkPosStr = "";
+                string cropOutStr = "";
                 string movieInStr = "[in]";
                 // When cropping, the crop output is labelled [cropOut] and the overlay reads from
                 // that label instead of [in], so the watermark is drawn on the cropped frame.
                 if (isClipVideo)
                 {
-                    watermarkPosStr = "[cropOut];";
+                    cropOutStr = "[cropOut];";
                     movieInStr = "[cropOut]";
                 }
                 // Transparency is a percentage that becomes an alpha multiplier, e.g. 30 gives
                 // (100-30)/100 = 0.7. The watermark path is put between > marks as it stands.
                 string watermarkStr = string.Format("{0}movie=>{1}>,scale={2}:{3},lut=a=val*{4}[watermark];{5}[watermark]overlay={6}:{7}",
-                    watermarkPosStr, watermarkInfo.watermarkFile,watermarkInfo.watermarkWidth, watermarkInfo.watermarkHeight, (100 - watermarkInfo.transparency) / 100f, movieInStr, 
+                    cropOutStr, watermarkInfo.watermarkFile,watermarkInfo.watermarkWidth, watermarkInfo.watermarkHeight, (100 - watermarkInfo.transparency) / 100f, movieInStr, 
                     watermarkInfo.horizontalPosition, watermarkInfo.verticalPosition);
 
                 filterVf += watermarkStr;

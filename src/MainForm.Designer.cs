@@ -863,9 +863,9 @@ namespace QuasaRix
 			componentResourceManager.ApplyResources(this.toolToolStripMenuItem, "toolToolStripMenuItem");
 			this.toolToolStripMenuItem.ForeColor = Color.FromArgb(219, 234, 242);
 			this.toolToolStripMenuItem.Name = "toolToolStripMenuItem";
-			this.toolToolStripMenuItem.DropDownClosed += new EventHandler(this.toolStripMenuItem1_DropDownClosed);
-			this.toolToolStripMenuItem.MouseEnter += new EventHandler(this.toolStripMenuItem1_MouseEnter);
-			this.toolToolStripMenuItem.MouseLeave += new EventHandler(this.toolStripMenuItem1_MouseLeave);
+			this.toolToolStripMenuItem.DropDownClosed += new EventHandler(this.toolToolStripMenuItem_DropDownClosed);
+			this.toolToolStripMenuItem.MouseEnter += new EventHandler(this.toolToolStripMenuItem_MouseEnter);
+			this.toolToolStripMenuItem.MouseLeave += new EventHandler(this.toolToolStripMenuItem_MouseLeave);
 			componentResourceManager.ApplyResources(this.defaultSettingToolStripMenuItem, "defaultSettingToolStripMenuItem");
 			this.defaultSettingToolStripMenuItem.ForeColor = SystemColors.ControlText;
 			this.defaultSettingToolStripMenuItem.Name = "defaultSettingToolStripMenuItem";

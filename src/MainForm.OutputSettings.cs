@@ -27,11 +27,11 @@ namespace QuasaRix
             // container.
             if (job.outputContainer == rmhdContainer)
             {
-                changeUIElementsStatus(false);
+                enableMaxVideoBufferElements(false);
             }
             else
             {
-                changeUIElementsStatus(true);
+                enableMaxVideoBufferElements(true);
             }
 
             // update output file
@@ -608,18 +608,18 @@ namespace QuasaRix
                 updateVideoCodecByContainer(selectedContainer);
                 if (selectedContainer == rmhdContainer)
                 {
-                    changeUIElementsStatus(false);
+                    enableMaxVideoBufferElements(false);
                 }
                 else
                 {
-                    changeUIElementsStatus(true);
+                    enableMaxVideoBufferElements(true);
                 }
 
             }
 
         }
 
-        private void changeUIElementsStatus(bool isEnabled)
+        private void enableMaxVideoBufferElements(bool isEnabled)
         {
             labelMaxVideoBuffer.Enabled = isEnabled;
             numericUpDownMaxVideoBuffer.Enabled = isEnabled;
@@ -656,18 +656,18 @@ namespace QuasaRix
             // skip operation if no changed for codecs
             if (codecs.Count == comboBoxVideoCodec.Items.Count)
             {
-                // isChanged is true while every listed item still matches, so a list that matches
+                // isUnchanged is true while every listed item still matches, so a list that matches
                 // in full makes the method return early.
-                bool isChanged = true;
+                bool isUnchanged = true;
                 for (int i = 0; i < codecs.Count; i++)
                 {
                     if (codecs.ElementAt(i) != comboBoxVideoCodec.Items[i].ToString())
                     {
-                        isChanged = false;
+                        isUnchanged = false;
                         break;
                     }
                 }
-                if (isChanged) return;
+                if (isUnchanged) return;
             }
 
             comboBoxVideoCodec.Items.Clear();
@@ -1156,7 +1156,7 @@ namespace QuasaRix
         /// Removes a job's row and, when asked, its job and preview files. Selection moves to the
         /// same index, or to the new last row.
         /// </summary>
-        private void removeJob(JobFile job, bool isRemoveJobFileFile)
+        private void removeJob(JobFile job, bool isRemoveJobFile)
         {
             int selectItem = -1;
             int curIndex = -1;
@@ -1170,7 +1170,7 @@ namespace QuasaRix
             {
                 selectItem = curIndex;
             }
-            if (isRemoveJobFileFile)
+            if (isRemoveJobFile)
             {
                 removeJobFile(job);
                 deleteJobPreviewFile(job);

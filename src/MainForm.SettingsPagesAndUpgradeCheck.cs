@@ -568,13 +568,13 @@ namespace QuasaRix
 
                 //if the value of up/down clip left/top larger than the video width/height, we resest the
                 //value of up/down clip width/height
-                int clearMaxVal = jobFile.inputFileInfo.videoWidth - (int)numericUpDownClipLeft.Value;
-                if ((int)numericUpDownClipWidth.Value > clearMaxVal)
+                int maxClipWidth = jobFile.inputFileInfo.videoWidth - (int)numericUpDownClipLeft.Value;
+                if ((int)numericUpDownClipWidth.Value > maxClipWidth)
                 {
-                    numericUpDownClipWidth.Value = clearMaxVal;
+                    numericUpDownClipWidth.Value = maxClipWidth;
                 }
 
-                numericUpDownClipWidth.Maximum = clearMaxVal;
+                numericUpDownClipWidth.Maximum = maxClipWidth;
                 previewJob();
             }
         }
@@ -616,13 +616,13 @@ namespace QuasaRix
 
                 //if the value of up/down clip left/top larger than the video width/height, we resest the
                 //value of up/down clip width/height
-                int clearMaxVal = jobFile.inputFileInfo.videoHeight - (int)numericUpDownTop.Value;
-                if ((int)numericUpDownClipHeight.Value > clearMaxVal)
+                int maxClipHeight = jobFile.inputFileInfo.videoHeight - (int)numericUpDownTop.Value;
+                if ((int)numericUpDownClipHeight.Value > maxClipHeight)
                 {
-                    numericUpDownClipHeight.Value = clearMaxVal;
+                    numericUpDownClipHeight.Value = maxClipHeight;
                 }
 
-                numericUpDownClipHeight.Maximum = clearMaxVal;
+                numericUpDownClipHeight.Maximum = maxClipHeight;
                 previewJob();
             }
 
@@ -917,28 +917,28 @@ namespace QuasaRix
             }
 
             bool isConnectToServer = false;
-            bool isLatestVersion = false;
-            Dictionary<string, string> picKeyValue;
+            bool hasNewerVersion = false;
+            Dictionary<string, string> upgradeInfo;
             foreach (string infoUrl in upgradeInfoUrlList)
             {
-                picKeyValue = getUpgradeInfo(infoUrl);
+                upgradeInfo = getUpgradeInfo(infoUrl);
 
-                if (picKeyValue.ContainsKey(VERSION) &&
-                    picKeyValue.ContainsKey(TYPE) &&
-                    picKeyValue.ContainsKey(LANGUAGE) &&
-                    picKeyValue.ContainsKey(INSTALLERURL))
+                if (upgradeInfo.ContainsKey(VERSION) &&
+                    upgradeInfo.ContainsKey(TYPE) &&
+                    upgradeInfo.ContainsKey(LANGUAGE) &&
+                    upgradeInfo.ContainsKey(INSTALLERURL))
                 {
                     isConnectToServer = true;
 
                     string content_language = "";
-                    picKeyValue.TryGetValue(LANGUAGE, out content_language);
+                    upgradeInfo.TryGetValue(LANGUAGE, out content_language);
                     if (!content_language.ToLower().Equals(changeLangForUpgrade().ToLower()))
                     {
                         break;
                     }
 
                     string content_version = "";
-                    picKeyValue.TryGetValue(VERSION, out content_version);
+                    upgradeInfo.TryGetValue(VERSION, out content_version);
                     //if current version is the latest, we stop auto request
                     //from the other server
                     if (!hasHigherVersion(content_version, MainForm.producerVersion))
@@ -946,14 +946,14 @@ namespace QuasaRix
                         break;
                     }
 
-                    isLatestVersion = true;
+                    hasNewerVersion = true;
 
                     string upgradeTypeServer = "";
-                    picKeyValue.TryGetValue(TYPE, out upgradeTypeServer);
+                    upgradeInfo.TryGetValue(TYPE, out upgradeTypeServer);
                     if (upgradeTypeServer.Equals("force"))
                     {
                         string installerURL = "";
-                        picKeyValue.TryGetValue(INSTALLERURL, out installerURL);
+                        upgradeInfo.TryGetValue(INSTALLERURL, out installerURL);
                         mainFormInstance.BeginInvoke(new MsgDelegate(forceUpgrade), new object[] { installerURL });
                         break;
                     }
@@ -972,9 +972,9 @@ namespace QuasaRix
                     }
 
                     string installerURL1 = "";
-                    picKeyValue.TryGetValue(INSTALLERURL, out installerURL1);
+                    upgradeInfo.TryGetValue(INSTALLERURL, out installerURL1);
                     string releaseNoteURL = "";
-                    picKeyValue.TryGetValue(RELEASENOTEURL, out releaseNoteURL);
+                    upgradeInfo.TryGetValue(RELEASENOTEURL, out releaseNoteURL);
                     string infoArg = readRemoteFile(releaseNoteURL);
 
                     mainFormInstance.BeginInvoke(new showNewVersionInfoDlgDelegate(showNewVersionInfoDlg),
@@ -993,7 +993,7 @@ namespace QuasaRix
                     return;
                 }
 
-                if (!isLatestVersion)
+                if (!hasNewerVersion)
                 {
                     // current version is the latest one
                     MessageBox.Show(getLanguageString("upgradeIsLatestContent"),

@@ -393,12 +393,12 @@ namespace QuasaRix
             try
             {
                 // Retrieve the  files name(s) from e.Data.
-                Array server_files = (Array)e.Data.GetData(DataFormats.FileDrop);
-                if (server_files != null)
+                Array droppedFiles = (Array)e.Data.GetData(DataFormats.FileDrop);
+                if (droppedFiles != null)
                 {
-                    for (Int32 i = 0; i < server_files.Length; i++)
+                    for (Int32 i = 0; i < droppedFiles.Length; i++)
                     {
-                        string filePath = server_files.GetValue(i).ToString();
+                        string filePath = droppedFiles.GetValue(i).ToString();
                         addInputFile(filePath);
                     }
                 }
@@ -794,13 +794,13 @@ namespace QuasaRix
             }
         }
 
-        private void toolStripMenuItem1_MouseEnter(object sender, EventArgs e)
+        private void toolToolStripMenuItem_MouseEnter(object sender, EventArgs e)
         {
             ToolStripMenuItem item = (ToolStripMenuItem)sender;
             item.ForeColor = blackColor;
         }
 
-        private void toolStripMenuItem1_MouseLeave(object sender, EventArgs e)
+        private void toolToolStripMenuItem_MouseLeave(object sender, EventArgs e)
         {
             ToolStripMenuItem item = (ToolStripMenuItem)sender;
             // The highlight stays while the drop-down is open; DropDownClosed resets the colour
@@ -811,7 +811,7 @@ namespace QuasaRix
             }
         }
 
-        private void toolStripMenuItem1_DropDownClosed(object sender, EventArgs e)
+        private void toolToolStripMenuItem_DropDownClosed(object sender, EventArgs e)
         {
             toolToolStripMenuItem.ForeColor = whiteColor;
         }

@@ -313,17 +313,17 @@ namespace QuasaRix
 
                 IEnumPins emPins;
                 ret = pSource.EnumPins(out emPins);
-                IntPtr intPtr = Marshal.AllocCoTaskMem(4);
+                IntPtr fetched = Marshal.AllocCoTaskMem(4);
                 IPin[] pins = new IPin[1];
                 // Next returns 0 while it still fetches a pin. Each source output pin is rendered
                 // in turn and released, then the enumerator and the fetched count.
-                while (emPins.Next(1, pins, intPtr) == 0)
+                while (emPins.Next(1, pins, fetched) == 0)
                 {
                     m_FilterGraphManager.Render(pins[0]);
                     Marshal.ReleaseComObject(pins[0]);
                 }
                 Marshal.ReleaseComObject(emPins);
-                Marshal.FreeCoTaskMem(intPtr);
+                Marshal.FreeCoTaskMem(fetched);
 
                 // 媒体控制、事件等接口
                 this.m_MediaControl = (m_FilterGraphManager as IMediaControl);

@@ -43,12 +43,12 @@ namespace QuasaRix
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.Name = "TimelineMovableControl";
-            this.MouseLeave += new System.EventHandler(this.TimelineTriangleControl_MouseLeave);
-            this.Paint += new System.Windows.Forms.PaintEventHandler(this.TimelineTriangleControl_Paint);
-            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.TimelineTriangleControl_MouseMove);
-            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.TimelineTriangleControl_MouseDown);
-            this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.TimelineTriangleControl_MouseUp);
-            this.MouseEnter += new System.EventHandler(this.TimelineTriangleControl_MouseEnter);
+            this.MouseLeave += new System.EventHandler(this.TimelineMovableControl_MouseLeave);
+            this.Paint += new System.Windows.Forms.PaintEventHandler(this.TimelineMovableControl_Paint);
+            this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.TimelineMovableControl_MouseMove);
+            this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.TimelineMovableControl_MouseDown);
+            this.MouseUp += new System.Windows.Forms.MouseEventHandler(this.TimelineMovableControl_MouseUp);
+            this.MouseEnter += new System.EventHandler(this.TimelineMovableControl_MouseEnter);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler( this.TimelineMovableControl_KeyDown );
             this.ResumeLayout(false);
         }

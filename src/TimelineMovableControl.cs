@@ -144,7 +144,7 @@ namespace QuasaRix
             }
         }
         
-        private void TimelineTriangleControl_Paint(object sender, PaintEventArgs e)
+        private void TimelineMovableControl_Paint(object sender, PaintEventArgs e)
         {
             Rectangle rcSource;
             // Copies the background strip at this control's own Y so it blends with the bar behind
@@ -176,7 +176,7 @@ namespace QuasaRix
             this.Update();
         }
 
-        private void TimelineTriangleControl_MouseEnter(object sender, EventArgs e)
+        private void TimelineMovableControl_MouseEnter(object sender, EventArgs e)
         {
             if (Enabled)
             {
@@ -185,13 +185,13 @@ namespace QuasaRix
             }
         }
 
-        private void TimelineTriangleControl_MouseLeave(object sender, EventArgs e)
+        private void TimelineMovableControl_MouseLeave(object sender, EventArgs e)
         {
             MouseOnImage = false;
             ForceRepaint();
         }
 
-        private void TimelineTriangleControl_MouseDown(object sender, MouseEventArgs e)
+        private void TimelineMovableControl_MouseDown(object sender, MouseEventArgs e)
         {
             if (Enabled)
             {
@@ -203,13 +203,13 @@ namespace QuasaRix
             }
         }
 
-        private void TimelineTriangleControl_MouseUp(object sender, MouseEventArgs e)
+        private void TimelineMovableControl_MouseUp(object sender, MouseEventArgs e)
         {
             DragOnImage = false;
             this.Capture = false;
         }
 
-        private void TimelineTriangleControl_MouseMove(object sender, MouseEventArgs e)
+        private void TimelineMovableControl_MouseMove(object sender, MouseEventArgs e)
         {
             if (DragOnImage)
             {

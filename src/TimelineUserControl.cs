@@ -152,7 +152,7 @@ namespace QuasaRix
         }
         public void UpdateControls()
         {
-            // The thumb uses a 5-pixel shift left of the bar's origin; the drag handler at 182
+            // The thumb uses a 5-pixel shift left of the bar's origin; the thumb's drag handler
             // must use the same shift, or a position read back after a drag drifts by 5 px.
             int barBeginPosX = getBarPosX() - 5;  
             int barWidth = getBarWidth();  
