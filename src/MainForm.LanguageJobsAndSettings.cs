@@ -342,9 +342,9 @@ namespace QuasaRix
         {
             if (null != this.transcodingThread && this.transcodingThread.IsAlive)
             {
-                // This runs off the UI thread. Join with -1 waits without a timeout, and the close
-                // is then marshalled back to the UI thread through Invoke.
-                this.transcodingThread.Join(-1);
+                // This runs off the UI thread. The join waits without a timeout, and the close is
+                // then marshalled back to the UI thread through Invoke.
+                this.transcodingThread.Join(Timeout.Infinite);
             }
             mainFormInstance.Invoke(new InvokeDelegate(this.closeApp));
         }

@@ -534,10 +534,7 @@ namespace QuasaRix
         {
             if (listViewInput.SelectedIndices.Count > 0)
             {
-                int index = listViewInput.SelectedIndices[0];
-                ListViewItem item = listViewInput.SelectedItems[0];
-                JobFile job = (JobFile)item.Tag;
-                return job;
+                return (JobFile)listViewInput.SelectedItems[0].Tag;
             }
             return null;
         }
@@ -1038,12 +1035,11 @@ namespace QuasaRix
             if (listViewInput.SelectedIndices.Count <= 0) return;
             int index = listViewInput.SelectedIndices[0];
             if (index == 0) return;
-            int curIndex = index;
-            ListViewItem item = listViewInput.Items[curIndex];
-            listViewInput.Items.RemoveAt(curIndex);
+            ListViewItem item = listViewInput.Items[index];
+            listViewInput.Items.RemoveAt(index);
             // Remove then Insert moves the item up one place, and it is then reselected.
-            listViewInput.Items.Insert(curIndex - 1, item);
-            listViewInput.Items[curIndex - 1].Selected = true;
+            listViewInput.Items.Insert(index - 1, item);
+            listViewInput.Items[index - 1].Selected = true;
         }
 
         private void pictureBoxMoveDown_Click(object sender, EventArgs e)
@@ -1053,11 +1049,10 @@ namespace QuasaRix
             int index = listViewInput.SelectedIndices[0];
             // The last row cannot move down.
             if (index == listViewInput.Items.Count - 1) return;
-            int curIndex = index;
-            ListViewItem item = listViewInput.Items[curIndex];
-            listViewInput.Items.RemoveAt(curIndex);
-            listViewInput.Items.Insert(curIndex + 1, item);
-            listViewInput.Items[curIndex + 1].Selected = true;
+            ListViewItem item = listViewInput.Items[index];
+            listViewInput.Items.RemoveAt(index);
+            listViewInput.Items.Insert(index + 1, item);
+            listViewInput.Items[index + 1].Selected = true;
         }
 
         /// <summary>

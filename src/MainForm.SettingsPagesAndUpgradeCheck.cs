@@ -1125,11 +1125,8 @@ namespace QuasaRix
 
                 if (r.IsMatch(remoteVersion))
                 {
-                    string[] remote_version = new string[4];
-                    string[] current_splitString = new string[4];
-
-                    remote_version = remoteVersion.Split(new char[] { '.' });
-                    current_splitString = current_version.Split(new char[] { '.' });
+                    string[] remote_version = remoteVersion.Split(new char[] { '.' });
+                    string[] current_splitString = current_version.Split(new char[] { '.' });
 
                     if (Convert.ToInt32(remote_version[0]) > Convert.ToInt32(current_splitString[0]))
                     {
@@ -1213,8 +1210,7 @@ namespace QuasaRix
             string keyValue = getRegistryValue(laterRemindRegkey);
             if (keyValue != "0")
             {
-                string[] splitString;
-                splitString = keyValue.Split(';');
+                string[] splitString = keyValue.Split(';');
                 if (splitString.Length == 2)
                 {
                     if (remoteVersion.Equals(splitString[0]))
@@ -1222,7 +1218,7 @@ namespace QuasaRix
                         DateTime registerTime = DateTime.Parse(splitString[1]);
                         DateTime currentTime = DateTime.Now;
                         TimeSpan intervalTime = currentTime - registerTime;
-                        if (intervalTime.TotalSeconds < (60 * 60 * 24 * 14)) //2 weeks = 14 days = 60 * 60 * 24 * 14 seconds
+                        if (intervalTime.TotalSeconds < twoWeeksTimeInSeconds)
                         {
                             return true;
                         }

@@ -17,7 +17,7 @@ using System.Security.Cryptography.X509Certificates;
 namespace QuasaRix
 {
     /// <summary>
-    /// Main from, entry point for application
+    /// Main form of the application
     /// </summary>
     public partial class MainForm : System.Windows.Forms.Form
     {
@@ -50,13 +50,13 @@ namespace QuasaRix
                 {
                     int singleReadBytes = 0;
                     responseStream.ReadTimeout = 30 * 1000;
-                    while ((singleReadBytes = responseStream.Read(buffer, 0, Convert.ToInt32(blockSize))) > 0)
+                    while ((singleReadBytes = responseStream.Read(buffer, 0, blockSize)) > 0)
                     {
                         bw.Write(buffer, 0, singleReadBytes);
                         downloadedBytes += singleReadBytes;
                         if (downloadScreen != null)
                         {
-                            float progressValue = (float)downloadedBytes / (float)totolBytes;
+                            float progressValue = (float)downloadedBytes / totolBytes;
                             int progressPercent = (int)(progressValue * 100);
                             mainFormInstance.BeginInvoke(new MsgDelegate(downloadScreen.updateDownloadPercent), progressPercent + "%");
                         }

@@ -96,7 +96,7 @@ namespace QuasaRix
 					// the allowed preview length.
 					if (EventCode.Complete == evCode)
 					{
-                        ((IMediaControl)m_MediaControl).Stop();
+                        m_MediaControl.Stop();
 						Close();
 					}
 				}
@@ -166,7 +166,7 @@ namespace QuasaRix
 					// form's own handling of the original press never sees it.
 					m.Msg = 0x00A1;
 					m.LParam = IntPtr.Zero;
-					m.WParam = new IntPtr(2);
+					m.WParam = new IntPtr(MainForm.HTCAPTION);
 					base.WndProc(ref m);
 					break;
 				default:
@@ -251,7 +251,7 @@ namespace QuasaRix
                 this.previewProgressBar.Value = 0;
                 // The maximum is the number of timer ticks in the allowed length. Example: 30 s at
                 // a 200 ms interval gives 150 steps, with one step per tick while playing.
-                this.previewProgressBar.Maximum = Convert.ToInt32(this.clipLength) * 1000 / this.previewTimer.Interval;
+                this.previewProgressBar.Maximum = this.clipLength * 1000 / this.previewTimer.Interval;
             }
         }
         /// <summary>

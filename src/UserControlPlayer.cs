@@ -388,7 +388,7 @@ namespace QuasaRix
                 this.m_MediaPosition.get_Duration(out p);
                 int total_seconds = (int)p;
 
-                long start_seconds = (int)((float)((float)value / (float)length) * total_seconds);
+                long start_seconds = (int)((float)value / length * total_seconds);
 
                 DsLong start = new DsLong(start_seconds);
                 m_MediaSeeking.SetPositions(start * 10000000L, AMSeekingSeekingFlags.AbsolutePositioning, 0L, AMSeekingSeekingFlags.NoPositioning);
